@@ -31,10 +31,18 @@ namespace DotSpatial.Projections
             Func<string, double, double> number = (key, fallback) =>
                 p.ContainsKey(key) ? double.Parse(p[key], CultureInfo.InvariantCulture) : fallback;
 
+            // +a/+b (as web Mercator gives with +nadgrids=@null) shape only the projection: the
+            // places stay on WGS84 with no datum shift.
+            var parameters = new List<ProjectionParameter>();
+            if (p.ContainsKey("a"))
+            {
+                parameters.Add(new ProjectionParameter("semi_major", number("a", 0)));
+                parameters.Add(new ProjectionParameter("semi_minor", number("b", number("a", 0))));
+            }
+
             Ellipsoid ellipsoid;
             string ellps = p.ContainsKey("ellps") ? p["ellps"].ToLowerInvariant() : "wgs84";
-            if (p.ContainsKey("a")) ellipsoid = Factory.CreateEllipsoid("a=" + p["a"], number("a", 0), number("b", number("a", 0)), LinearUnit.Metre);
-            else if (ellps == "grs80") ellipsoid = Ellipsoid.GRS80;
+            if (ellps == "grs80") ellipsoid = Ellipsoid.GRS80;
             else if (ellps == "bessel") ellipsoid = Factory.CreateFlattenedSphere("Bessel 1841", 6377397.155, 299.1528128, LinearUnit.Metre);
             else if (ellps == "wgs84") ellipsoid = Ellipsoid.WGS84;
             else throw new NotSupportedException("Ellipsoid " + ellps);
@@ -51,7 +59,6 @@ namespace DotSpatial.Projections
                 horizontalDatum, PrimeMeridian.Greenwich, new AxisInfo("Lon", AxisOrientationEnum.East), new AxisInfo("Lat", AxisOrientationEnum.North));
 
             string proj = p["proj"];
-            var parameters = new List<ProjectionParameter>();
             string className;
             if (proj == "longlat")
             {
