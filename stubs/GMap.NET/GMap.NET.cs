@@ -126,8 +126,12 @@ namespace GMap.NET
     /// </summary>
     public class PureImageProxy
     {
+        /// <summary>
+        /// Reads the whole stream, from its start where it can seek.
+        /// </summary>
         public virtual PureImage FromStream(Stream stream)
         {
+            if (stream.CanSeek) stream.Position = 0;
             var data = new MemoryStream();
             stream.CopyTo(data);
             return FromArray(data.ToArray());

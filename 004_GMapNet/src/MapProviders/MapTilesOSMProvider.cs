@@ -296,7 +296,7 @@ namespace GMap.Net.MapProviders
                 {
                     // Looks for the extensions in the order png, jpg, jpeg, gif, tif; the first
                     // match wins.
-                    sPath = BaseFolder + zoom + "\\" + pos.X + "\\" + pos.Y;
+                    sPath = (BaseFolder + zoom + "\\" + pos.X + "\\" + pos.Y).Replace('\\', Path.DirectorySeparatorChar);
                     if (File.Exists(sPath + ".png"))
                     {
                         sPath += ".png";

@@ -486,13 +486,6 @@ namespace GMap.Net.MapProviders
                 grph.Dispose();
                 grph = null;
             }
-            // stmData now refers to the stream just given to pImg.Data, so disposing it here
-            // affects the returned tile's data.
-            if (stmData != null)
-            {
-                stmData.Dispose();
-                stmData = null;
-            }
             if (stmMerge != null)
             {
                 stmMerge.Dispose();
