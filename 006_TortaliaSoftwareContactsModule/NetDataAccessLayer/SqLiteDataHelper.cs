@@ -36,9 +36,7 @@ namespace TortaliaSoftware.NetDataAccessLayer
         {
             using (SQLiteConnection connection = Open())
             {
-                PropertyInfo key = KeyProperty(item.GetType());
-                Execute(connection, "DELETE FROM " + TableName(item.GetType()) + " WHERE " + key.Name + " = @key",
-                    Convert.ToInt64(key.GetValue(item, null)));
+                DeleteRow(connection, item.GetType(), KeyValue(item));
             }
         }
 
@@ -100,9 +98,14 @@ namespace TortaliaSoftware.NetDataAccessLayer
                 Type childType = ElementType(child);
                 foreach (object row in Load(connection, childType, ForeignKey(child), primaryKey, null))
                 {
-                    DeleteWithChildren(connection, childType, Convert.ToInt64(KeyProperty(childType).GetValue(row, null)));
+                    DeleteWithChildren(connection, childType, KeyValue(row));
                 }
             }
+            DeleteRow(connection, type, primaryKey);
+        }
+
+        private static void DeleteRow(SQLiteConnection connection, Type type, long primaryKey)
+        {
             Execute(connection, "DELETE FROM " + TableName(type) + " WHERE " + KeyProperty(type).Name + " = @key", primaryKey);
         }
 
@@ -114,7 +117,7 @@ namespace TortaliaSoftware.NetDataAccessLayer
         {
             Type type = item.GetType();
             PropertyInfo key = KeyProperty(type);
-            long keyValue = Convert.ToInt64(key.GetValue(item, null));
+            long keyValue = KeyValue(item);
             var values = ValueProperties(type).ToDictionary(property => property.Name, property => property.GetValue(item, null));
             foreach (PropertyInfo parent in ParentProperties(type))
             {
@@ -172,7 +175,7 @@ namespace TortaliaSoftware.NetDataAccessLayer
                 {
                     parentProperty.SetValue(row, parent, null);
                 }
-                long key = Convert.ToInt64(KeyProperty(type).GetValue(row, null));
+                long key = KeyValue(row);
                 foreach (PropertyInfo child in ChildProperties(type))
                 {
                     var list = (IList)Activator.CreateInstance(child.PropertyType);
@@ -231,6 +234,11 @@ namespace TortaliaSoftware.NetDataAccessLayer
         private static PropertyInfo KeyProperty(Type type)
         {
             return type.GetProperty(type.Name + "Id", BindingFlags.Public | BindingFlags.Instance);
+        }
+
+        private static long KeyValue(object item)
+        {
+            return Convert.ToInt64(KeyProperty(item.GetType()).GetValue(item, null));
         }
 
         private static bool IsSimple(Type type)

@@ -47,13 +47,7 @@ namespace TortaliaSoftware.NetLoggingLibrary.Targets
                     {
                         PrepareInsert(command);
                         object[] values = { entry.Date, entry.Level.ToString(), entry.UserName ?? string.Empty, entry.Message ?? string.Empty };
-                        for (int i = 0; i < Columns.Length; i++)
-                        {
-                            DbParameter parameter = command.CreateParameter();
-                            parameter.ParameterName = ParameterName(Columns[i]);
-                            parameter.Value = values[i];
-                            command.Parameters.Add(parameter);
-                        }
+                        for (int i = 0; i < Columns.Length; i++) AddParameter(command, Columns[i], values[i]);
                         command.ExecuteNonQuery();
                     }
                 }
@@ -84,12 +78,17 @@ namespace TortaliaSoftware.NetLoggingLibrary.Targets
             using (DbCommand command = connection.CreateCommand())
             {
                 command.CommandText = "DELETE FROM " + TableName + " WHERE Id <= " + ParameterName("Id");
-                DbParameter parameter = command.CreateParameter();
-                parameter.ParameterName = ParameterName("Id");
-                parameter.Value = cutoff;
-                command.Parameters.Add(parameter);
+                AddParameter(command, "Id", cutoff);
                 command.ExecuteNonQuery();
             }
+        }
+
+        private void AddParameter(DbCommand command, string column, object value)
+        {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = ParameterName(column);
+            parameter.Value = value;
+            command.Parameters.Add(parameter);
         }
 
         public override void ClearLog()
