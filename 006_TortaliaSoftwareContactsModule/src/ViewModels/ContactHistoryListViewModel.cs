@@ -247,6 +247,7 @@ namespace TortaliaSoftware.ContactsModule.ViewModels
             }
 
             _repository.DeleteHistory(selectedHistoryItem.History);
+            _contact.History.Remove(selectedHistoryItem.History);
             // Removing through the view also removes the row from _historyList and avoids a full
             // reload.
             _history.Remove(_history.CurrentItem);

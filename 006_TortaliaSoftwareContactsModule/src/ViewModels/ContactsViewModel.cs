@@ -57,6 +57,7 @@ namespace TortaliaSoftware.ContactsModule.ViewModels
             // singleton is first resolved.
             _contactsList = LoadContactsList();
             _contacts = new ListCollectionView(_contactsList);
+            _contacts.MoveCurrentToPosition(-1);
             _contacts.CurrentChanged += OnCurrentContactChanged;
 
             // Initialize commands          
