@@ -46,6 +46,18 @@ namespace GMap.Net.Example
             }
 
             GMapProvider provider = CreateProvider(args[0], option);
+            // Like the map control, ask only for zooms and places that the provider serves.
+            if (zoom < provider.MinZoom || zoom > (provider.MaxZoom ?? zoom))
+            {
+                Console.WriteLine("{0} serves zoom {1} to {2} only", args[0], provider.MinZoom, provider.MaxZoom);
+                return 1;
+            }
+            RectLatLng area = provider.Area ?? provider.Projection.Bounds;
+            if (lat > area.Top || lat < area.Bottom || lng < area.Left || lng > area.Right)
+            {
+                Console.WriteLine("{0}, {1} is outside the area of {2}", args[1], args[2], args[0]);
+                return 1;
+            }
             GPoint pixel = provider.Projection.FromLatLngToPixel(lat, lng, zoom);
             GSize tileSize = provider.Projection.TileSize;
             var tile = new GPoint(pixel.X / tileSize.Width, pixel.Y / tileSize.Height);

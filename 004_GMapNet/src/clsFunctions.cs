@@ -123,12 +123,14 @@ namespace GMap.Net
 
             Stream overlay = GetStreamFromURL(urlOverlay, proxy, ref result, authType, user, password, accessToken);
             if (overlay == null) return null;
-            using (var image = new Bitmap(tile))
+            using (var tileImage = Image.FromStream(tile))
+            using (var image = new Bitmap(tileImage.Width, tileImage.Height, PixelFormat.Format32bppArgb))
             using (var overlayImage = Image.FromStream(overlay))
             using (var merged = new MemoryStream())
             {
                 using (Graphics graphics = Graphics.FromImage(image))
                 {
+                    graphics.DrawImage(tileImage, 0, 0, image.Width, image.Height);
                     graphics.DrawImage(overlayImage, 0, 0, image.Width, image.Height);
                 }
                 image.Save(merged, ImageFormat.Png);

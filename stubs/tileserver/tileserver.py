@@ -1,9 +1,11 @@
 #!/usr/bin/python3
 """Stand-in for the map tile services that the 004 providers call (not reachable here).
 
-It answers every tile and WMS GetMap request with a PNG tile that it makes (one colour a request;
-a path with "overlay" in it gives a tile whose left half is transparent), answers Bing's
-imagery-metadata request with metadata whose ImageUrl points back at itself, and logs each
+It answers every tile and WMS GetMap request with a PNG tile that it makes (one colour a request,
+as an 8-bit palette image as many tile services send; a path with "overlay" in it gives an RGBA
+tile whose left half is transparent), answers Bing's imagery-metadata request for the imagery
+sets Road, Aerial and AerialWithLabels with metadata whose ImageUrl points back at itself (an
+"r", "a" or "h" tile, as Bing's are; another set gets 404), and logs each
 request as a JSON line (its full address and Authorization header). It is also an HTTP proxy, so
 that providers with fixed addresses reach it through GMapProvider.WebProxy: plain http requests
 directly, https ones by answering CONNECT with TLS on a throwaway self-signed certificate.
@@ -28,24 +30,29 @@ LOCK = threading.Lock()
 
 
 def png(width, height, rgb, left_transparent):
-    """An RGBA PNG of one colour; with left_transparent its left half is see-through."""
-    row = bytearray()
-    for x in range(width):
-        row += bytes(rgb) + (b'\x00' if left_transparent and x < width // 2 else b'\xff')
-    raw = b''.join(b'\x00' + bytes(row) for _ in range(height))
+    """A PNG of one colour: 8-bit palette, or with left_transparent RGBA with a see-through left half."""
+    if left_transparent:
+        row = b''.join(bytes(rgb) + (b'\x00' if x < width // 2 else b'\xff') for x in range(width))
+    else:
+        row = bytes(width)  # every pixel is palette entry 0
+    raw = b''.join(b'\x00' + row for _ in range(height))
 
     def chunk(kind, data):
         return struct.pack('>I', len(data)) + kind + data + struct.pack('>I', zlib.crc32(kind + data) & 0xffffffff)
 
-    header = struct.pack('>IIBBBBB', width, height, 8, 6, 0, 0, 0)
-    return b'\x89PNG\r\n\x1a\n' + chunk(b'IHDR', header) + chunk(b'IDAT', zlib.compress(raw)) + chunk(b'IEND', b'')
+    header = struct.pack('>IIBBBBB', width, height, 8, 6 if left_transparent else 3, 0, 0, 0)
+    palette = b'' if left_transparent else chunk(b'PLTE', bytes(rgb))
+    return b'\x89PNG\r\n\x1a\n' + chunk(b'IHDR', header) + palette + chunk(b'IDAT', zlib.compress(raw)) + chunk(b'IEND', b'')
 
 
-def metadata(base):
+IMAGERY_SETS = {'road': 'r', 'aerial': 'a', 'aerialwithlabels': 'h'}
+
+
+def metadata(base, imagery):
     return ('<?xml version="1.0" encoding="utf-8"?>'
             '<Response xmlns="http://schemas.microsoft.com/search/local/ws/rest/v1"><ResourceSets><ResourceSet>'
             '<Resources><ImageryMetadata>'
-            '<ImageUrl>' + base + '/bing/{subdomain}/r{quadkey}.jpeg?g={g}&amp;mkt={culture}</ImageUrl>'
+            '<ImageUrl>' + base + '/bing/{subdomain}/' + imagery + '{quadkey}.jpeg?g={g}&amp;mkt={culture}</ImageUrl>'
             '<ImageUrlSubdomains><string>t0</string><string>t1</string></ImageUrlSubdomains>'
             '</ImageryMetadata></Resources></ResourceSet></ResourceSets></Response>').encode()
 
@@ -68,7 +75,11 @@ class Handler(http.server.BaseHTTPRequestHandler):
 
         parts = urllib.parse.urlsplit(url)
         if '/imagery/metadata/' in parts.path.lower():
-            body, kind = metadata('http://%s:%d' % self.server.server_address), 'application/xml'
+            imagery = IMAGERY_SETS.get(parts.path.lower().split('/imagery/metadata/')[1].strip('/'))
+            if imagery is None:
+                self.send_error(404)
+                return
+            body, kind = metadata('http://%s:%d' % self.server.server_address, imagery), 'application/xml'
         else:
             query = {k.lower(): v for k, v in urllib.parse.parse_qsl(parts.query)}
             colour = hashlib.md5(url.encode()).digest()[:3]

@@ -88,6 +88,7 @@ namespace MapProviders.Tests
         {
             Assert.Equal(new GSize(6797, 7105), WMTSProjectionBrandenburgDOP.Instance.GetTileMatrixMaxXY(20));
             Assert.Equal(new GSize(1, 1), WMTSProjectionBrandenburgDOP.Instance.GetTileMatrixMaxXY(0));
+            Assert.Equal(new GSize(16383, 16383), new WMTSProjection().GetTileMatrixMaxXY(14));
             var projection = new WMTSProjection { MatrixSize = new[] { new GSize(3, 2), new GSize(6, 4) } };
             Assert.Equal(new GSize(5, 3), projection.GetTileMatrixMaxXY(1));
             Assert.Equal(new GSize(5, 3), projection.GetTileMatrixMaxXY(7));

@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using GMap.NET;
 using GMap.NET.MapProviders;
@@ -155,7 +156,9 @@ namespace MapProviders.Tests
             Assert.Contains("REQUEST=GetMap&LAYERS=roads&BBOX=2433.6,-867.2,3150.4,-150.4&WIDTH=256&HEIGHT=256&FORMAT=image/png&SRS=EPSG:25833&TRANSPARENT=True&STYLES=default", requests[0]);
             Assert.Contains("&LAYERS=labels&", requests[1]);
 
+            // Without a colour keyed out, the merge layers go onto the stand-in's palette image.
             provider.BasisURL = Server + "/" + id + "?SERVICE=WMS&VERSION=1.3.0";
+            provider.Transparent = 0;
             Picture(provider.GetTileImage(new GPoint(2, 3), 0)).Dispose();
             Assert.Contains(Logged(), line => line.Contains("VERSION=1.3.0&REQUEST=GetMap") && line.Contains("&CRS=EPSG:25833&"));
         }
@@ -242,24 +245,46 @@ namespace MapProviders.Tests
         public void BingProvidersBuildTheirTileFromTheMetadataOnlyWithAKey()
         {
             var providers = new BingMapProviderBase[] { BingMapProviderAPI.Instance, BingSatelliteMapProviderAPI.Instance, BingHybridMapProviderAPI.Instance };
-            foreach (BingMapProviderBase provider in providers)
+            string[] imagery = { "r", "a", "h" };
+            for (int i = 0; i < providers.Length; i++)
             {
+                BingMapProviderBase provider = providers[i];
                 dynamic bing = provider;
                 string key = Unique();
-                bing.BingImageryMetadataURL = Server + "/REST/V1/Imagery/Metadata/Road?output=xml&key={BingAPIKey}";
+                string quadKey = provider.TileXYToQuadKey(7, 9, 5);
+                string metadata = bing.BingImageryMetadataURL;
                 bing.BingAPIKey = "";
                 int before = Logged().Length;
 
                 Assert.Null(provider.GetTileImage(Tile, Zoom));
                 Assert.Equal(before, Logged().Length);
 
+                // A failed lookup falls back to the fixed tile address, which still needs the quad key.
                 bing.BingAPIKey = key;
+                bing.BingImageryMetadataURL = Server + "/REST/V1/Imagery/Metadata/NoSuchSet?key={BingAPIKey}";
+                Picture(provider.GetTileImage(Tile, Zoom)).Dispose();
+                Assert.Contains(Logged().Skip(before), line => line.Contains(".tiles.virtualearth.net/tiles/" + imagery[i] + quadKey + ".jpeg?g="));
+
+                // The provider's own lookup (through the proxy) names its imagery set.
+                bing.BingImageryMetadataURL = metadata;
+                before = Logged().Length;
                 Picture(provider.GetTileImage(Tile, Zoom)).Dispose();
 
                 string[] requests = Logged().Skip(before).ToArray();
-                Assert.Contains("/REST/V1/Imagery/Metadata/Road?output=xml&key=" + key, requests[0]);
-                Assert.Matches("\"" + Server.Replace(".", "\\.") + "/bing/t[01]/r" + provider.TileXYToQuadKey(7, 9, 5) + "\\.jpeg\\?g=", requests[1]);
+                Assert.Contains("key=" + key, requests[0]);
+                Assert.Matches("\"" + Server.Replace(".", "\\.") + "/bing/t[01]/" + imagery[i] + quadKey + "\\.jpeg\\?g=", requests[1]);
             }
+        }
+
+        [Fact]
+        public void ExampleRefusesAPlaceOrZoomThatTheProviderDoesNotServe()
+        {
+            MethodInfo example = Assembly.Load("MapTileExample").EntryPoint;
+            int before = Logged().Length;
+
+            Assert.Equal(1, example.Invoke(null, new object[] { new[] { "WMTSBrandenburg", "48.1374", "11.5755", "12" } }));
+            Assert.Equal(1, example.Invoke(null, new object[] { new[] { "WMTSMV", "54", "12", "18" } }));
+            Assert.Equal(before, Logged().Length);
         }
 
         [Fact]

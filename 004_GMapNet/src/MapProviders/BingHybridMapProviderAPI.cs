@@ -151,6 +151,9 @@ namespace GMap.Net.MapProviders
                 {
                     return "";
                 }
+                // For x=3, y=5, zoom 3 the key is "213", with one digit per level equal to the x
+                // bit plus twice the y bit.
+                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 // Only the first successful call asks the metadata service.
                 if (!_HasQueryService)
                 {
@@ -178,9 +181,6 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                // For x=3, y=5, zoom 3 the key is "213", with one digit per level equal to the x
-                // bit plus twice the y bit.
-                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
                 {
                     url = _URLFormat.Trim();

@@ -152,6 +152,9 @@ namespace GMap.Net.MapProviders
                 {
                     return "";
                 }
+                // Quad key, one digit per zoom level, each digit being the x bit plus twice the y
+                // bit. For x=3, y=5, zoom 3 it is "213".
+                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 if (!_HasQueryService)
                 {
                     // Create request url to Bing Service
@@ -180,9 +183,6 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                // Quad key, one digit per zoom level, each digit being the x bit plus twice the y
-                // bit. For x=3, y=5, zoom 3 it is "213".
-                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
                 {
                     url = _URLFormat.Trim();

@@ -152,6 +152,9 @@ namespace GMap.Net.MapProviders
                 {
                     return "";
                 }
+                // For x=3, y=5, zoom 3 the quad key is "213": each digit is the x bit plus twice
+                // the y bit, from the highest level down.
+                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 // The metadata lookup happens only until one response has been parsed.
                 if (!_HasQueryService)
                 {
@@ -180,9 +183,6 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                // For x=3, y=5, zoom 3 the quad key is "213": each digit is the x bit plus twice
-                // the y bit, from the highest level down.
-                quadKey = TileXYToQuadKey(pos.X, pos.Y, zoom);
                 if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
                 {
                     url = _URLFormat.Trim();

@@ -444,6 +444,9 @@ namespace GMap.Net.MapProviders
             // ggf. Mergelayer holen
             if (Operators.CompareString(MergeLayers.Trim(), "", false) != 0)
             {
+                // A palette image gives no Graphics, so the layers are drawn onto a copy of the
+                // same size, which new Bitmap(Image) makes as 32-bit ARGB.
+                imgMain = new Bitmap(imgMain);
                 grph = Graphics.FromImage(imgMain);
 
                 vars = MergeLayers.Split(new char[] { ',' });

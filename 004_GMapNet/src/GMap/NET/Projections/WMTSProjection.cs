@@ -218,7 +218,7 @@ namespace GMap.Net.GMap.NET.Projections
 			// metres.
 			_Projection = ProjectionInfo.FromProj4String("+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs");
 			_ScaleDenominator = new double[19] { 559082264.028717, 279541132.014358, 139770566.007179, 69885283.0035897, 34942641.5017948, 17471320.7508974, 8735660.37544871, 4367830.18772435, 2183915.09386217, 1091957.54693108, 545978.773465544, 272989.386732772, 136494.693366386, 68247.3466831930, 34123.6733415965, 17061.8366707982, 8530.91833539913, 4265.45916769956, 2132.72958384978 };
-			_MatrixSize = new GSize[20]
+			_MatrixSize = new GSize[19]
 			{
 				new GSize(1, 1),
 				new GSize(2, 2),
@@ -233,7 +233,6 @@ namespace GMap.Net.GMap.NET.Projections
 				new GSize(1024, 1024),
 				new GSize(2048, 2048),
 				new GSize(4096, 4096),
-				new GSize(8192, 8192),
 				new GSize(8192, 8192),
 				new GSize(16384, 16384),
 				new GSize(32768, 32768),
