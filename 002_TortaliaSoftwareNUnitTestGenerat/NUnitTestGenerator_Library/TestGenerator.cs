@@ -10,9 +10,11 @@ using Microsoft.CodeAnalysis.CSharp.Syntax;
 namespace TortaliaSoftware.NUnitTestGenerator_Library
 {
     /// <summary>
-    /// Writes one NUnit test file per class of each input C# file, made from a template with the
-    /// placeholders $Namespace$, $ClassName$, $TestClassName$ and $ClassVariable$; the lines between
-    /// $BeginTest$ and $EndTest$ are repeated for each method, with $MethodName$ and $TestMethodName$.
+    /// Writes one NUnit test file per class of the input C# files (a partial class's parts taken
+    /// together), made from a template with the placeholders $Namespace$, $ClassName$,
+    /// $TestClassName$ and $ClassVariable$ (whose lines a static class goes without); the lines
+    /// between $BeginTest$ and $EndTest$ are repeated for each method, with $MethodName$ and
+    /// $TestMethodName$.
     /// </summary>
     public sealed class TestGenerator
     {
@@ -56,16 +58,15 @@ namespace TortaliaSoftware.NUnitTestGenerator_Library
             string template = File.ReadAllText(templatePath);
             List<string> testFiles = new List<string>();
 
-            foreach (string inputFile in inputFiles)
+            var classes = inputFiles
+                .SelectMany(inputFile => CSharpSyntaxTree.ParseText(File.ReadAllText(inputFile)).GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>())
+                .GroupBy(classDeclaration => NameSpace(classDeclaration) + ":" + ClassName(classDeclaration));
+            foreach (var parts in classes)
             {
-                SyntaxNode root = CSharpSyntaxTree.ParseText(File.ReadAllText(inputFile)).GetRoot();
-                foreach (ClassDeclarationSyntax classDeclaration in root.DescendantNodes().OfType<ClassDeclarationSyntax>())
-                {
-                    string testClassName = mFilePrefix + classDeclaration.Identifier.Text + mFileSuffix;
-                    string fileName = testClassName + ".cs";
-                    WriteFile(Path.Combine(outputPath, fileName), Expand(template, classDeclaration, testClassName));
-                    testFiles.Add(fileName);
-                }
+                string testClassName = mFilePrefix + parts.First().Identifier.Text + mFileSuffix;
+                string fileName = testClassName + ".cs";
+                WriteFile(Path.Combine(outputPath, fileName), Expand(template, parts.ToList(), testClassName));
+                if (!testFiles.Contains(fileName)) testFiles.Add(fileName);
             }
 
             if (mGenerateProject)
@@ -78,9 +79,13 @@ namespace TortaliaSoftware.NUnitTestGenerator_Library
                 project.AppendLine("  </PropertyGroup>");
                 project.AppendLine("  <ItemGroup>");
                 foreach (string testFile in testFiles) project.AppendLine("    <Compile Include=\"" + testFile + "\" />");
+                // The code under test is compiled into the test project too.
+                foreach (string inputFile in inputFiles) project.AppendLine("    <Compile Include=\"" + Path.GetRelativePath(outputPath, Path.GetFullPath(inputFile)) + "\" />");
                 project.AppendLine("  </ItemGroup>");
                 project.AppendLine("  <ItemGroup>");
                 project.AppendLine("    <PackageReference Include=\"NUnit\" Version=\"4.0.1\" />");
+                project.AppendLine("    <PackageReference Include=\"NUnit3TestAdapter\" Version=\"5.2.0\" />");
+                project.AppendLine("    <PackageReference Include=\"Microsoft.NET.Test.Sdk\" Version=\"18.0.1\" />");
                 project.AppendLine("  </ItemGroup>");
                 project.AppendLine("</Project>");
                 string projectName = Path.GetFileName(outputPath.TrimEnd(Path.DirectorySeparatorChar)) + ".csproj";
@@ -88,13 +93,26 @@ namespace TortaliaSoftware.NUnitTestGenerator_Library
             }
         }
 
-        private string Expand(string template, ClassDeclarationSyntax classDeclaration, string testClassName)
+        private static string ClassName(ClassDeclarationSyntax classDeclaration)
         {
-            string className = string.Join(".", classDeclaration.AncestorsAndSelf().OfType<TypeDeclarationSyntax>()
+            return string.Join(".", classDeclaration.AncestorsAndSelf().OfType<TypeDeclarationSyntax>()
                 .Reverse().Select(type => type.Identifier.Text));
-            string nameSpace = string.Join(".", classDeclaration.Ancestors().OfType<BaseNamespaceDeclarationSyntax>()
+        }
+
+        private static string NameSpace(ClassDeclarationSyntax classDeclaration)
+        {
+            return string.Join(".", classDeclaration.Ancestors().OfType<BaseNamespaceDeclarationSyntax>()
                 .Reverse().Select(declaration => declaration.Name.ToString()));
-            string name = classDeclaration.Identifier.Text;
+        }
+
+        private string Expand(string template, List<ClassDeclarationSyntax> parts, string testClassName)
+        {
+            string className = ClassName(parts[0]);
+            string nameSpace = NameSpace(parts[0]);
+            string name = parts[0].Identifier.Text;
+            // A static class cannot be the type of a variable.
+            if (parts.Any(part => part.Modifiers.Any(SyntaxKind.StaticKeyword)))
+                template = string.Join("\n", template.Split('\n').Where(line => !line.Contains("$ClassVariable$")));
             string cased = (mClassVariableCasing == Casing.Camel ? char.ToLowerInvariant(name[0]) : char.ToUpperInvariant(name[0])) + name.Substring(1);
 
             int begin = template.IndexOf(BeginTest, StringComparison.Ordinal);
@@ -106,7 +124,7 @@ namespace TortaliaSoftware.NUnitTestGenerator_Library
                 string block = template.Substring(blockStart, blockEnd - blockStart);
                 StringBuilder tests = new StringBuilder();
                 Dictionary<string, int> seen = new Dictionary<string, int>();
-                foreach (MethodDeclarationSyntax method in classDeclaration.Members.OfType<MethodDeclarationSyntax>().Where(IsProcessed))
+                foreach (MethodDeclarationSyntax method in parts.SelectMany(part => part.Members.OfType<MethodDeclarationSyntax>()).Where(IsProcessed))
                 {
                     string methodName = method.Identifier.Text;
                     seen[methodName] = seen.TryGetValue(methodName, out int count) ? count + 1 : 1;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Xunit;
@@ -149,14 +150,24 @@ namespace NUnitTestGenerator.Tests
         }
 
         [Fact]
-        public void TestProjectListsTheFilesAndReferencesNUnit()
+        public void TestProjectBuildsAndRunsTheGeneratedTests()
         {
-            Generate("-testproject");
+            string src = Directory.CreateDirectory(Path.Combine(_work, "src")).FullName;
+            File.WriteAllText(Path.Combine(src, "Plain.cs"),
+                "namespace Demo { public class Plain { public int One() { return 1; } } public static class Helper { public static void Help() { } } }");
+            File.WriteAllText(Path.Combine(src, "Part.cs"), "namespace Demo { public partial class Part { public void First() { } } }");
+            File.WriteAllText(Path.Combine(src, "Part.2.cs"), "namespace Demo { public partial class Part { public void Second() { } } }");
 
-            string project = TestFile("out.csproj");
-            Assert.Contains("<Compile Include=\"CalculatorTest.cs\" />", project);
-            Assert.Contains("<Compile Include=\"PrinterTest.cs\" />", project);
-            Assert.Contains("<PackageReference Include=\"NUnit\"", project);
+            Run("-input=" + Path.Combine(src, "*.cs"), "-output=" + _output, "-template=" + Template, "-testproject");
+            Assert.Single(Regex.Matches(TestFile("out.csproj"), "PartTest"));
+
+            var start = new ProcessStartInfo("dotnet", "test") { RedirectStandardOutput = true, WorkingDirectory = _output };
+            using var process = Process.Start(start);
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.True(process.ExitCode == 0, output);
+            // The template's tests are inconclusive, which the runner lists as skipped.
+            Assert.Equal(4, Regex.Matches(output, @"^\s+Skipped \w+Test\b", RegexOptions.Multiline).Count);
         }
 
         [Fact]
