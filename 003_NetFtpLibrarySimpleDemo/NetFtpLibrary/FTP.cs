@@ -141,7 +141,23 @@ namespace TortaliaSoftware.NetFtpLibrary
         {
             long total = _client.GetListing(remotePath, FtpListOption.Recursive)
                 .Where(item => item.Type == FtpObjectType.File).Sum(item => item.Size);
-            Start(total, () => DownloadDirectory(Path.Combine(localPath, Path.GetFileName(remotePath)), remotePath));
+            string local = Path.Combine(localPath, RealName(remotePath));
+            Start(total, () => DownloadDirectory(local, remotePath));
+        }
+
+        /// <summary>
+        /// The last name of a remote path once its "." and ".." are resolved against the current
+        /// directory: "docs" for ".." in /docs/sub.
+        /// </summary>
+        private string RealName(string remotePath)
+        {
+            List<string> names = new List<string>();
+            foreach (string name in ((remotePath.StartsWith("/") ? "" : CurrentDirectory + "/") + remotePath).Split('/'))
+            {
+                if (name == "..") { if (names.Count > 0) names.RemoveAt(names.Count - 1); }
+                else if (name != "" && name != ".") names.Add(name);
+            }
+            return names.LastOrDefault() ?? "";
         }
 
         private void Start(long total, Action transfer)
@@ -194,8 +210,13 @@ namespace TortaliaSoftware.NetFtpLibrary
             }
         }
 
+        /// <summary>
+        /// A file that exists on the server is replaced only with OverwriteFiles; otherwise it is
+        /// kept and the file is skipped.
+        /// </summary>
         private void UploadFile(string localPath, string remotePath)
         {
+            if (!OverwriteFiles && _client.FileExists(remotePath)) return;
             using (Stream source = File.OpenRead(localPath))
             using (Stream target = _client.OpenWrite(remotePath, DataType))
             {

@@ -176,6 +176,12 @@ namespace Ftp.Tests
             WaitForCompletion();
             Assert.Equal("aaa", File.ReadAllText(Path.Combine(target, "photos", "a.txt")));
             Assert.Equal("bb", File.ReadAllText(Path.Combine(target, "photos", "2020", "b.txt")));
+
+            // The folder is named after the remote folder's real name, not "..".
+            string up = Directory.CreateDirectory(Path.Combine(_local, "up")).FullName;
+            _ftp.DownloadDirectoryAsync(up, "photos/2020/..");
+            WaitForCompletion();
+            Assert.Equal("bb", File.ReadAllText(Path.Combine(up, "photos", "2020", "b.txt")));
         }
 
         [Fact]
@@ -193,7 +199,7 @@ namespace Ftp.Tests
         }
 
         [Fact]
-        public void DownloadKeepsAnExistingFileUnlessOverwriteIsSet()
+        public void DownloadAndUploadDirectoryKeepAnExistingFileUnlessOverwriteIsSet()
         {
             File.WriteAllText(Path.Combine(_serverFolder, "f.txt"), "server");
             string local = Path.Combine(_local, "f.txt");
@@ -203,8 +209,15 @@ namespace Ftp.Tests
             _ftp.DownloadFileAsync(local, "f.txt");
             WaitForCompletion();
             Assert.Equal("local", File.ReadAllText(local));
+            _ftp.UploadDirectoryAsync(_local, "/" + _name);
+            WaitForCompletion();
+            Assert.Equal("server", File.ReadAllText(Path.Combine(_serverFolder, "f.txt")));
 
             _ftp.OverwriteFiles = true;
+            _ftp.UploadDirectoryAsync(_local, "/" + _name);
+            WaitForCompletion();
+            Assert.Equal("local", File.ReadAllText(Path.Combine(_serverFolder, "f.txt")));
+            File.WriteAllText(Path.Combine(_serverFolder, "f.txt"), "server");
             File.SetAttributes(local, FileAttributes.ReadOnly);
             _ftp.DownloadFileAsync(local, "f.txt");
             WaitForCompletion();
