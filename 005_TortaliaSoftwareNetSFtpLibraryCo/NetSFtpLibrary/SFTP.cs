@@ -64,9 +64,11 @@ namespace TortaliaSoftware.NetSFtpLibrary
 
         public void DownloadFile(string localPath, string remotePath)
         {
+            // The remote file is opened first, so a file that cannot be read leaves the local one as it was.
+            using (Stream source = _client.OpenRead(remotePath))
             using (FileStream stream = File.Create(localPath))
             {
-                _client.DownloadFile(remotePath, stream);
+                source.CopyTo(stream);
             }
         }
 

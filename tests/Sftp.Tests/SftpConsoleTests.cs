@@ -116,6 +116,14 @@ namespace Sftp.Tests
             Assert.Contains("Cannot find source 'nothing-" + _remote + "'",
                 Run("download", "-config", config, "-source", "nothing-" + _remote, "-dest", local));
             Assert.False(File.Exists(local));
+
+            // A remote file that the user may not read leaves an existing local file as it was.
+            string secret = Path.Combine(Home, _remote + ".secret");
+            File.WriteAllText(secret, "server");
+            File.SetUnixFileMode(secret, UnixFileMode.None);
+            File.WriteAllText(local, "mine");
+            Assert.Contains("Permission denied", Run("download", "-config", config, "-source", _remote + ".secret", "-dest", local));
+            Assert.Equal("mine", File.ReadAllText(local));
         }
 
         [Fact]
