@@ -86,7 +86,8 @@ namespace TortaliaSoftware.NetLoggingLibrary.Targets
         private void AddParameter(DbCommand command, string column, object value)
         {
             DbParameter parameter = command.CreateParameter();
-            parameter.ParameterName = ParameterName(column);
+            // Oracle's ":" goes in the SQL text only, not in the parameter's name.
+            parameter.ParameterName = ParameterName(column).TrimStart(':');
             parameter.Value = value;
             command.Parameters.Add(parameter);
         }
