@@ -123,14 +123,15 @@ namespace GMap.Net
 
             Stream overlay = GetStreamFromURL(urlOverlay, proxy, ref result, authType, user, password, accessToken);
             if (overlay == null) return null;
+            // A palette tile gives no Graphics, so the overlay is drawn onto a copy of the same size,
+            // which new Bitmap(Image) makes as 32-bit ARGB (as WMSProvider does for its layers).
             using (var tileImage = Image.FromStream(tile))
-            using (var image = new Bitmap(tileImage.Width, tileImage.Height, PixelFormat.Format32bppArgb))
+            using (var image = new Bitmap(tileImage))
             using (var overlayImage = Image.FromStream(overlay))
             using (var merged = new MemoryStream())
             {
                 using (Graphics graphics = Graphics.FromImage(image))
                 {
-                    graphics.DrawImage(tileImage, 0, 0, image.Width, image.Height);
                     graphics.DrawImage(overlayImage, 0, 0, image.Width, image.Height);
                 }
                 image.Save(merged, ImageFormat.Png);
