@@ -127,11 +127,10 @@ namespace GMap.NET
     public class PureImageProxy
     {
         /// <summary>
-        /// Reads the whole stream, from its start where it can seek.
+        /// Reads the stream from where it stands to its end, as System.Drawing does.
         /// </summary>
         public virtual PureImage FromStream(Stream stream)
         {
-            if (stream.CanSeek) stream.Position = 0;
             var data = new MemoryStream();
             stream.CopyTo(data);
             return FromArray(data.ToArray());

@@ -28,6 +28,7 @@ namespace MapProviders.Tests
                 { "BKG", CologneLat, CologneLng, 356558.858, 5645279.727, -46133.17, 6301219.54, 4265.45916769, 12 },
                 { "BKGTopPlusOpen", GateLat, GateLng, 1489199.197, 6894018.358, -20037508.3428, 20037508.3428, 4265.45916769956, 17 },
                 { "WMTSProjection", GateLat, GateLng, 1489199.197, 6894018.358, -20037508.3428, 20037508.3428, 4265.45916769956, 17 },
+                { "WMTSProjectionDefault", GateLat, GateLng, 1489199.197, 6894018.358, -20037508.3428, 20037508.3428, 4265.45916769956, 17 },
             };
 
         private static PureProjection Projection(string name)
@@ -42,6 +43,7 @@ namespace MapProviders.Tests
                 case "NRW": return WMTSProjectionNRW.Instance;
                 case "BKG": return WMTSProjectionBKG.Instance;
                 case "BKGTopPlusOpen": return WMTSProjectionBKGTopPlusOpen.Instance;
+                case "WMTSProjectionDefault": return new WMTSProjection();
                 default:
                     return new WMTSProjection
                     {
@@ -89,6 +91,8 @@ namespace MapProviders.Tests
             Assert.Equal(new GSize(6797, 7105), WMTSProjectionBrandenburgDOP.Instance.GetTileMatrixMaxXY(20));
             Assert.Equal(new GSize(1, 1), WMTSProjectionBrandenburgDOP.Instance.GetTileMatrixMaxXY(0));
             Assert.Equal(new GSize(16383, 16383), new WMTSProjection().GetTileMatrixMaxXY(14));
+            Assert.Equal(new GSize(16333, 16383), WMTSProjectionNRW.Instance.GetTileMatrixMaxXY(14));
+            Assert.Equal(new GSize(16383, 16383), WMTSProjectionBKG.Instance.GetTileMatrixMaxXY(14));
             var projection = new WMTSProjection { MatrixSize = new[] { new GSize(3, 2), new GSize(6, 4) } };
             Assert.Equal(new GSize(5, 3), projection.GetTileMatrixMaxXY(1));
             Assert.Equal(new GSize(5, 3), projection.GetTileMatrixMaxXY(7));

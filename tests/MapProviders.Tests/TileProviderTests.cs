@@ -64,7 +64,7 @@ namespace MapProviders.Tests
             { "WMTSMV", "http://www.geodaten-mv.de/dienste/webatlasde_wmts?service=WMTS&version=1.0.0&REQUEST=GetTile&LAYER=WebAtlasDE_MV_farbe&STYLE=default&FORMAT=image/png&TILEMATRIXSET=ETRS89UTM33&TILEMATRIX=05&TILEROW=9&TILECOL=7" },
             { "WMTSMVDOP", "http://www.geodaten-mv.de/dienste/dop_wmts/service?service=WMTS&version=1.0.0&REQUEST=GetTile&LAYER=mv_dop&STYLE=default&FORMAT=image/png&TILEMATRIXSET=ETRS89UTM33&TILEMATRIX=05&TILEROW=9&TILECOL=7" },
             { "WMTSNRWDOP", "https://www.wmts.nrw.de/geobasis/wmts_nw_dop/tiles/nw_dop/EPSG_25832_16/05/7/9" },
-            { "WMTSBKG", "http://sg.geodatenzentrum.de/wmts_webatlasde.light/tile/1.0.0/webatlasde.light/default/DE_EPSG_25832_LIGHT/5/9/7.png" },
+            { "WMTSBKG", "http://sg.geodatenzentrum.de/wmts_webatlasde/tile/1.0.0/webatlasde/default/DE_EPSG_25832_ADV/5/9/7.png" },
             { "WMTSBKGTopPlusOpen", "https://sgx.geodatenzentrum.de/wmts_topplus_web_open/tile/1.0.0/web/default/WEBMERCATOR/5/9/7.png" },
             { "Maps34uDTKProvider", "https://b.maps.mapservice.example/styles/opendtk/5/7/9.png" },
             { "Maps34uOSMProvider", "https://b.maps.mapservice.example/styles/osm/5/7/9.png" },

@@ -134,7 +134,7 @@ namespace GMap.Net.MapProviders
             // same; Math.Abs keeps it non-negative except for int.MinValue, where it throws.
             using (SHA1CryptoServiceProvider csp = new SHA1CryptoServiceProvider())
             {
-                DbId = Math.Abs(BitConverter.ToInt32(csp.ComputeHash(_Id.ToByteArray()), 0));
+                DbId = Math.Abs(BitConverter.ToInt32(csp.ComputeHash(Id.ToByteArray()), 0));
             }
         }
 
@@ -347,15 +347,17 @@ namespace GMap.Net.MapProviders
 
                         map.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
 
+                        // The stream is rewound after saving so the image data can be read from
+                        // the start, and again for the returned Data.
+                        memoryStream.Position = 0;
                         returnImage = TileImageProxy.FromStream(memoryStream);
                         returnImage.Data = memoryStream;
-                        // The stream is rewound after saving so the image data can be read from
-                        // the start.
                         returnImage.Data.Position = 0;
 
                     }
                     else
                     {
+                        memoryStream.Position = 0;
                         returnImage = TileImageProxy.FromStream(memoryStream);
                         returnImage.Data = memoryStream;
                         returnImage.Data.Position = 0;
@@ -377,6 +379,7 @@ namespace GMap.Net.MapProviders
                     myCommand.Parameters.AddWithValue("@Y", pos.Y);
                     // No matching row gives null, which leads to the notice tile.
                     pureImage = (byte[])myCommand.ExecuteScalar();
+                    myCommand.Dispose();
 
                     if (pureImage == null)
                     {
@@ -395,6 +398,7 @@ namespace GMap.Net.MapProviders
 
                         map.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
 
+                        memoryStream.Position = 0;
                         returnImage = TileImageProxy.FromStream(memoryStream);
                         returnImage.Data = memoryStream;
                         returnImage.Data.Position = 0;

@@ -377,17 +377,17 @@ namespace GMap.Net.MapProviders
             if (zoom >= MatrixSize.Length) zoom = (MatrixSize.Length - 1);
             dScaleDenominator = ScaleDenominator[zoom];
             
-            // Ground width of one tile, taking 0.28 mm per pixel. For example, 256 px × 0.00028 ×
-            // 10000 gives 716.8 units. The same width is used for the height, so the box is only
-            // correct for square tiles.
+            // Ground width and height of one tile, taking 0.28 mm per pixel. For example, 256 px ×
+            // 0.00028 × 10000 gives 716.8 units.
             dWidth = TileSizeWidth * 0.00028 * dScaleDenominator;
+            dHeight = TileSizeHeight * 0.00028 * dScaleDenominator;
 
             dMinLongitude = OriginX + (pos.X * dWidth);
             dMaxLongitude = dMinLongitude + dWidth;
 
             // Rows count downward from the top-left origin, so latitude decreases as pos.Y grows.
-            dMaxLatitude = OriginY - (pos.Y * dWidth);
-            dMinLatitude = dMaxLatitude - dWidth;
+            dMaxLatitude = OriginY - (pos.Y * dHeight);
+            dMinLatitude = dMaxLatitude - dHeight;
             
             // Bildanfrage aufbauen
             sbURL.Append(BasisURL);
@@ -479,6 +479,7 @@ namespace GMap.Net.MapProviders
             // PureImage takes this MemoryStream as its Data.
             stmData = new MemoryStream();
             imgMain.Save(stmData, ImageFormat.Png);
+            stmData.Position = 0;
             pImg = TileImageProxy.FromStream(stmData);
             if (pImg == null) return null;
             pImg.Data = (MemoryStream)stmData;

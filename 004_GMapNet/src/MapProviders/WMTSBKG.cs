@@ -85,13 +85,13 @@ namespace GMap.Net.MapProviders
         static readonly string UrlFormat;
 
         /// <summary>
-        /// The URL is built by concatenation in the order zoom, row, column, with no zero padding.
+        /// The URL is UrlFormat filled in the order zoom, row, column, with no zero padding.
         /// Zoom 5, Y 10 and X 12 give .../5/10/12.png. The language argument does not affect the
         /// result.
         /// </summary>
         string MakeTileImageUrl(GPoint pos, int zoom, string language)
         {
-            return "http://sg.geodatenzentrum.de/wmts_webatlasde.light/tile/1.0.0/webatlasde.light/default/DE_EPSG_25832_LIGHT/" + Conversions.ToString(zoom) + "/" + Conversions.ToString(pos.Y) + "/" + Conversions.ToString(pos.X) + ".png";
+            return string.Format(UrlFormat, language, zoom, pos.X, pos.Y);
         }
     }
 }

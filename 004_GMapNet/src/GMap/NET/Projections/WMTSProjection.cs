@@ -213,10 +213,8 @@ namespace GMap.Net.GMap.NET.Projections
 		{
 			_Projection_WGS84 = ProjectionInfo.FromProj4String("+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs");
 			_Projection_GK3 = ProjectionInfo.FromProj4String("+proj=tmerc +lat_0=0 +lon_0=12 +k=1 +x_0=4500000 +y_0=0 +ellps=bessel +datum=potsdam +units=m +no_defs");
-			// With this default, the source and target CRS are the same. Reprojection then leaves
-			// longitude and latitude unchanged, while OriginX, OriginY and the resolutions stay in
-			// metres.
-			_Projection = ProjectionInfo.FromProj4String("+proj=longlat +ellps=WGS84 +datum=WGS84 +no_defs");
+			// The default CRS is web Mercator, in metres like OriginX, OriginY and the resolutions.
+			_Projection = ProjectionInfo.FromProj4String("+proj=merc +a=6378137 +b=6378137 +lat_ts=0.0 +lon_0=0.0 +x_0=0.0 +y_0=0 +k=1.0 +units=m +nadgrids=@null +wktext +no_defs");
 			_ScaleDenominator = new double[19] { 559082264.028717, 279541132.014358, 139770566.007179, 69885283.0035897, 34942641.5017948, 17471320.7508974, 8735660.37544871, 4367830.18772435, 2183915.09386217, 1091957.54693108, 545978.773465544, 272989.386732772, 136494.693366386, 68247.3466831930, 34123.6733415965, 17061.8366707982, 8530.91833539913, 4265.45916769956, 2132.72958384978 };
 			_MatrixSize = new GSize[19]
 			{

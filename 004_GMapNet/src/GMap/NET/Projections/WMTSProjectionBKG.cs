@@ -21,10 +21,9 @@ namespace GMap.Net.GMap.NET.Projections
         /// </summary>
         static double[] ScaleDenominator = new double[] { 17471320.7509, 8735660.37545, 4367830.18772, 2183915.09386, 1091957.54693, 545978.773466, 272989.386733, 136494.693366, 68247.3466832, 34123.6733414, 17061.8366707, 8530.91833536, 4265.45916786,2132.72958393,1066.36479179,533.182396071, 266.5911980355,133.29559901775, 66.647799508875 };
         /// <summary>
-        /// Tile count per zoom. It has one entry per scale level, and levels 13 and 14 both use
-        /// 8192.
+        /// Tile count per zoom. It has one entry per scale level.
         /// </summary>
-        static GSize[] MatrixSize = new GSize[] { new GSize(1, 1), new GSize(2, 2), new GSize(4, 4), new GSize(8, 8), new GSize(16, 16), new GSize(32, 32), new GSize(64, 64), new GSize(128, 128), new GSize(256, 256), new GSize(512, 512), new GSize(1024, 1024), new GSize(2048, 2048), new GSize(4096, 4096), new GSize(8192, 8192), new GSize(8192, 8192), new GSize(16384, 16384), new GSize(32768, 32768), new GSize(65536, 65536), new GSize(131072, 131072) };
+        static GSize[] MatrixSize = new GSize[] { new GSize(1, 1), new GSize(2, 2), new GSize(4, 4), new GSize(8, 8), new GSize(16, 16), new GSize(32, 32), new GSize(64, 64), new GSize(128, 128), new GSize(256, 256), new GSize(512, 512), new GSize(1024, 1024), new GSize(2048, 2048), new GSize(4096, 4096), new GSize(8192, 8192), new GSize(16384, 16384), new GSize(32768, 32768), new GSize(65536, 65536), new GSize(131072, 131072), new GSize(262144, 262144) };
         /// <summary>
         /// Top-left corner of the tile grid, as UTM easting and northing in metres.
         /// </summary>

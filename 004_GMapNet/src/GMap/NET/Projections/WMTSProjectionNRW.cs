@@ -21,10 +21,10 @@ namespace GMap.Net.GMap.NET.Projections
         /// </summary>
         static double[] ScaleDenominator = new double[] { 17471320.7509, 8735660.37545, 4367830.18772, 2183915.09386, 1091957.54693, 545978.773466, 272989.386733, 136494.693366, 68247.3466832, 34123.6733414, 17061.8366707, 8530.91833536, 4265.45916786, 2132.72958393, 1066.36479179, 533.182396071, 266.5911980355 };
         /// <summary>
-        /// Tile count per zoom. Some levels are not powers of two, and levels 13 and 14 share a
-        /// width. GetTileMatrixMaxXY reads the entry at the zoom index.
+        /// Tile count per zoom. Some levels are not powers of two. GetTileMatrixMaxXY reads the
+        /// entry at the zoom index.
         /// </summary>
-        static GSize[] MatrixSize = new GSize[] { new GSize(1, 1), new GSize(2, 2), new GSize(4, 4), new GSize(8, 8), new GSize(16, 16), new GSize(32, 32), new GSize(64, 64), new GSize(128, 128), new GSize(256, 256),new GSize(511, 512), new GSize(1021, 1024), new GSize(2042, 2048), new GSize(4084, 4096), new GSize(8167, 8192), new GSize(8192, 8192), new GSize(16334, 16384), new GSize(32667, 32768), new GSize(65334, 65536) };
+        static GSize[] MatrixSize = new GSize[] { new GSize(1, 1), new GSize(2, 2), new GSize(4, 4), new GSize(8, 8), new GSize(16, 16), new GSize(32, 32), new GSize(64, 64), new GSize(128, 128), new GSize(256, 256),new GSize(511, 512), new GSize(1021, 1024), new GSize(2042, 2048), new GSize(4084, 4096), new GSize(8167, 8192), new GSize(16334, 16384), new GSize(32667, 32768), new GSize(65334, 65536) };
         /// <summary>
         /// Top-left corner of the tile grid, as UTM easting and northing in metres.
         /// </summary>
