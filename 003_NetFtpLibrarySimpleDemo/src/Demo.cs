@@ -93,7 +93,7 @@ namespace NetFtpLibrarySimpleDemo
                 // them and reloads the listing.
                 _ftp.TransferCompleteEvent += ftp_TransferCompleted;
 
-                // Shows the library's HourDifference value.
+                // Shows the library's HourDifference value; Go hands the box back to it.
                 txtGMT.Text = _ftp.HourDifference.ToString();
             }
             catch (Exception ex)
@@ -252,6 +252,7 @@ namespace NetFtpLibrarySimpleDemo
                     // int.Parse throws on a blank or non-numeric port, which reaches the catch
                     // below and exits the application.
                     _ftp.Port = int.Parse(txtPort.Text);
+                    _ftp.HourDifference = int.Parse(txtGMT.Text);
                     _ftp.UseBinary = chkBinary.Checked;
                     _ftp.OverwriteFiles = chkOverWrite.Checked;
                     _ftp.OverwriteReadOnlyFiles = chkReadOnly.Checked;
@@ -440,8 +441,10 @@ namespace NetFtpLibrarySimpleDemo
                     {
                         MessageBox.Show("Directory name cannot be blank!");
                         e.CancelEdit = true;
+                        e.Node.Remove();
                     }
                 }
+                else e.Node.Remove();
                 treeDir.LabelEdit = false;
             }
             catch (Exception ex)
@@ -496,6 +499,7 @@ namespace NetFtpLibrarySimpleDemo
 
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
+                     setCommandGUI(false);
                      // The local path comes first, then the remote name.
                      _ftp.DownloadFileAsync(saveFileDialog.FileName, treeFiles.SelectedNode.Text); 
                 }
