@@ -138,6 +138,7 @@ namespace TortaliaSoftware.NetLoggingLibraryDemo
             // supplied empty default, so neither string is null here.
             string userName = regKey.GetValue("UserName", string.Empty).ToString();
             string license = regKey.GetValue("License", string.Empty).ToString();
+            regKey.Close();
             // Both are set before the first Log call in this constructor.
             Log.UserName = userName;
             Log.LicenseKey = license;
@@ -155,6 +156,9 @@ namespace TortaliaSoftware.NetLoggingLibraryDemo
         {
             if (disposing && components != null)
                 components.Dispose();
+            // A lock still held on Log.config is released with the window.
+            if (disposing && myfile != null)
+                myfile.Close();
             base.Dispose(disposing);
         }
 
