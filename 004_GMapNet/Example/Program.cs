@@ -22,8 +22,6 @@ namespace GMap.Net.Example
     /// </summary>
     internal static class Program
     {
-        private const string WebMercator = "+proj=merc +a=6378137 +b=6378137 +lat_ts=0.0 +lon_0=0.0 +x_0=0.0 +y_0=0 +k=1.0 +units=m +nadgrids=@null +wktext +no_defs";
-
         private static int Main(string[] args)
         {
             if (args.Length < 4)
@@ -85,7 +83,7 @@ namespace GMap.Net.Example
                 case "OSMProvider":
                     return new OSMProvider(id, name) { UrlFormat = option("url") };
                 case "WMTSProvider":
-                    var wmts = new WMTSProvider(id, name) { UrlFormat = option("url"), UrlFormatOverlay = option("overlay"), Proj4 = WebMercator };
+                    var wmts = new WMTSProvider(id, name) { UrlFormat = option("url"), UrlFormatOverlay = option("overlay") };
                     if (option("user") != "")
                     {
                         wmts.AuthType = clsFunctions.eAuthType.Basic;
@@ -97,7 +95,7 @@ namespace GMap.Net.Example
                     var wms = new WMSProvider(id, name)
                     {
                         BasisURL = option("url"), Layer = option("layers"), MergeLayers = option("mergelayers"), Styles = option("styles"),
-                        SRS = option("srs") != "" ? option("srs") : "EPSG:3857", Format = "image/png", Proj4 = WebMercator,
+                        SRS = option("srs") != "" ? option("srs") : "EPSG:3857", Format = "image/png",
                         UseTransparent = option("transparent") != "", Transparent = option("transparent") != "" ? int.Parse(option("transparent")) : 0
                     };
                     return wms;
