@@ -36,12 +36,12 @@ namespace Logging.Tests
         {
             var watch = Stopwatch.StartNew();
             for (int i = 0; i < 1000; i++) Log.Info("This is a message" + i);
-            long queued = watch.ElapsedMilliseconds;
+            long queued = watch.ElapsedTicks;
 
             string[] lines = LogLines();
             Assert.Equal(1000, lines.Length);
             Assert.EndsWith("This is a message999", lines.Last());
-            Assert.True(queued < watch.ElapsedMilliseconds);
+            Assert.True(queued < watch.ElapsedTicks);
         }
 
         [Fact]
