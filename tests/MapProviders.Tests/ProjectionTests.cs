@@ -3,6 +3,10 @@ using GMap.NET;
 using GMap.Net.GMap.NET.Projections;
 using Xunit;
 
+// The test classes run one after another: under Mono, a projection's static constructor has crashed
+// (SIGSEGV) while another test class ran beside it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MapProviders.Tests
 {
     /// <summary>
