@@ -1,5 +1,5 @@
 // Stand-in for DotSpatial (not served here): ProjectionInfo.FromProj4String and
-// Reproject.ReprojectPoints for the proj4 strings that the 004 map providers use (longlat, utm,
+// Reproject.ReprojectPoints for the proj4 strings that the map providers of GMapNet use (longlat, utm,
 // tmerc and merc on WGS84, GRS80, Bessel or a sphere, with the WGS84 or Potsdam datum), handed on
 // to ProjNET; and DotSpatial.Serialization's Serialize attribute.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for GMap.NET's core (not served here): the types and members that the 004 map providers
+// Stand-in for GMap.NET's core (not served here): the types and members that the map providers of GMapNet
 // call, doing their real work. The map control itself is not part of it.
 using System;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for Prism 4 (Microsoft.Practices.Prism), which is not served here: the members that the
-// contacts module (006) and its example shell call, doing their real work.
+// contacts module and its example shell call, doing their real work.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

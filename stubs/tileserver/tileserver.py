@@ -1,5 +1,5 @@
 #!/usr/bin/python3
-"""Stand-in for the map tile services that the 004 providers call (not reachable here).
+"""Stand-in for the map tile services that the GMapNet providers call (not reachable here).
 
 It answers every tile and WMS GetMap request with a PNG tile that it makes (one colour a request,
 as an 8-bit palette image as many tile services send; a path with "overlay" in it gives an RGBA
