@@ -156,18 +156,17 @@ namespace GMap.Net.GMap.NET.Projections
                 lng = PureProjection.Clip(lng, this.MinLongitude, this.MaxLongitude);
                 // x,y order: longitude, then latitude. ReprojectPoints overwrites this array in
                 // place with easting, northing.
-                double[] array = new double[] { lng, lat };
+                double[] xy = new double[] { lng, lat };
                 // Z value for the single point, needed by the ReprojectPoints signature.
-                double[] array2 = new double[] { 1.0 };
-                Reproject.ReprojectPoints(array, array2, pStart, pEnd, 0, 1);
-                double num = this.rez(zoom);
-                GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
+                double[] z = new double[] { 1.0 };
+                Reproject.ReprojectPoints(xy, z, pStart, pEnd, 0, 1);
+                double rez = this.rez(zoom);
                 // Floor keeps pixels just left of a boundary in the lower pixel. The checked cast
                 // throws OverflowException if the quotient does not fit in a long.
-                point.X = checked((long)Math.Floor((array[0] - OriginX) / num));
+                point.X = checked((long)Math.Floor((xy[0] - OriginX) / rez));
                 // Northing is subtracted from the origin, because pixel Y grows downward while
                 // northing grows upward.
-                point.Y = checked((long)Math.Floor((OriginY - array[1]) / num));
+                point.Y = checked((long)Math.Floor((OriginY - xy[1]) / rez));
                 result = point;
             }
             return result;
@@ -181,17 +180,16 @@ namespace GMap.Net.GMap.NET.Projections
         public override PointLatLng FromPixelToLatLng(long x, long y, int zoom)
         {
             PointLatLng result = PointLatLng.Empty;
-            double num = this.rez(zoom);
-            GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
+            double rez = this.rez(zoom);
             // Example at zoom 20 (0.14 m per pixel): x = 1000 gives easting 245149 + 140 = 245289.
-            double[] array = new double[] { x * num + OriginX, OriginY - y * num };
-            double[] array2 = new double[] { 1.0 };
-            Reproject.ReprojectPoints(array, array2, pEnd, pStart, 0, 1);
+            double[] xy = new double[] { x * rez + OriginX, OriginY - y * rez };
+            double[] z = new double[] { 1.0 };
+            Reproject.ReprojectPoints(xy, z, pEnd, pStart, 0, 1);
             // If clamping throws, the exception is swallowed and PointLatLng.Empty is returned.
             try
             {
-                result.Lat = PureProjection.Clip(array[1], this.MinLatitude, this.MaxLatitude);
-                result.Lng = PureProjection.Clip(array[0], this.MinLongitude, this.MaxLongitude);
+                result.Lat = PureProjection.Clip(xy[1], this.MinLatitude, this.MaxLatitude);
+                result.Lng = PureProjection.Clip(xy[0], this.MinLongitude, this.MaxLongitude);
             }
             catch (Exception)
             {
@@ -215,14 +213,12 @@ namespace GMap.Net.GMap.NET.Projections
         /// </summary>
         private double rez(int zoom)
         {
-            double num = ScaleDenominator[zoom] * 2.54;
-            return num /= 9071.42857142857;
+            return ScaleDenominator[zoom] * 2.54 / 9071.42857142857;
         }
 
         public override GSize GetTileMatrixMinXY(int zoom)
         {
-            GSize result = new GSize(0L, 0L);
-            return result;
+            return new GSize(0L, 0L);
         }
 
         /// <summary>
@@ -371,15 +367,14 @@ namespace GMap.Net.GMap.NET.Projections
                 GPoint point = GPoint.Empty;
                 lat = PureProjection.Clip(lat, this.MinLatitude, this.MaxLatitude);
                 lng = PureProjection.Clip(lng, this.MinLongitude, this.MaxLongitude);
-                double[] array = new double[] { lng, lat };
-                double[] array2 = new double[] { 1.0 };
-                Reproject.ReprojectPoints(array, array2, pStart, pEnd, 0, 1);
-                double num = this.rez(zoom);
-                GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
+                double[] xy = new double[] { lng, lat };
+                double[] z = new double[] { 1.0 };
+                Reproject.ReprojectPoints(xy, z, pStart, pEnd, 0, 1);
+                double rez = this.rez(zoom);
                 // Easting relative to the grid origin, in pixels at this zoom. A point west of
                 // OriginX would give a negative pixel.
-                point.X = checked((long)Math.Floor((array[0] - OriginX) / num));
-                point.Y = checked((long)Math.Floor((OriginY - array[1]) / num));
+                point.X = checked((long)Math.Floor((xy[0] - OriginX) / rez));
+                point.Y = checked((long)Math.Floor((OriginY - xy[1]) / rez));
                 result = point;
             }
             return result;
@@ -391,15 +386,14 @@ namespace GMap.Net.GMap.NET.Projections
         public override PointLatLng FromPixelToLatLng(long x, long y, int zoom)
         {
             PointLatLng result = PointLatLng.Empty;
-            double num = this.rez(zoom);
-            GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
-            double[] array = new double[] { (double)x * num + OriginX, OriginY - (double)y * num };
-            double[] array2 = new double[] { 1.0 };
-            Reproject.ReprojectPoints(array, array2, pEnd, pStart, 0, 1);
+            double rez = this.rez(zoom);
+            double[] xy = new double[] { x * rez + OriginX, OriginY - y * rez };
+            double[] z = new double[] { 1.0 };
+            Reproject.ReprojectPoints(xy, z, pEnd, pStart, 0, 1);
             try
             {
-                result.Lat = PureProjection.Clip(array[1], this.MinLatitude, this.MaxLatitude);
-                result.Lng = PureProjection.Clip(array[0], this.MinLongitude, this.MaxLongitude);
+                result.Lat = PureProjection.Clip(xy[1], this.MinLatitude, this.MaxLatitude);
+                result.Lng = PureProjection.Clip(xy[0], this.MinLongitude, this.MaxLongitude);
             }
             catch (Exception)
             {
@@ -420,14 +414,12 @@ namespace GMap.Net.GMap.NET.Projections
         /// </summary>
         private double rez(int zoom)
         {
-            double num = ScaleDenominator[zoom] * 2.54;
-            return num /= 9071.42857142857;
+            return ScaleDenominator[zoom] * 2.54 / 9071.42857142857;
         }
 
         public override GSize GetTileMatrixMinXY(int zoom)
         {
-            GSize result = new GSize(0L, 0L);
-            return result;
+            return new GSize(0L, 0L);
         }
 
         /// <summary>
@@ -563,13 +555,12 @@ namespace GMap.Net.GMap.NET.Projections
                 GPoint point = GPoint.Empty;
                 lat = PureProjection.Clip(lat, this.MinLatitude, this.MaxLatitude);
                 lng = PureProjection.Clip(lng, this.MinLongitude, this.MaxLongitude);
-                double[] array = new double[] { lng, lat };
-                double[] array2 = new double[] { 1.0 };
-                Reproject.ReprojectPoints(array, array2, pStart, pEnd, 0, 1);
-                double num = this.rez(zoom);
-                GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
-                point.X = checked((long)Math.Floor((array[0] - OriginX) / num));
-                point.Y = checked((long)Math.Floor((OriginY - array[1]) / num));
+                double[] xy = new double[] { lng, lat };
+                double[] z = new double[] { 1.0 };
+                Reproject.ReprojectPoints(xy, z, pStart, pEnd, 0, 1);
+                double rez = this.rez(zoom);
+                point.X = checked((long)Math.Floor((xy[0] - OriginX) / rez));
+                point.Y = checked((long)Math.Floor((OriginY - xy[1]) / rez));
                 result = point;
             }
             return result;
@@ -581,14 +572,13 @@ namespace GMap.Net.GMap.NET.Projections
         public override PointLatLng FromPixelToLatLng(long x, long y, int zoom)
         {
             PointLatLng result = PointLatLng.Empty;
-            double num = this.rez(zoom);
-            GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
-            double[] array = new double[] { (double)x * num + OriginX, OriginY - (double)y * num };
-            double[] array2 = new double[] { 1.0 };
-            Reproject.ReprojectPoints(array, array2, pEnd, pStart, 0, 1);
+            double rez = this.rez(zoom);
+            double[] xy = new double[] { x * rez + OriginX, OriginY - y * rez };
+            double[] z = new double[] { 1.0 };
+            Reproject.ReprojectPoints(xy, z, pEnd, pStart, 0, 1);
             // Clamping means out-of-area pixels come back as the nearest edge coordinate.
-            result.Lat = PureProjection.Clip(array[1], this.MinLatitude, this.MaxLatitude);
-            result.Lng = PureProjection.Clip(array[0], this.MinLongitude, this.MaxLongitude);
+            result.Lat = PureProjection.Clip(xy[1], this.MinLatitude, this.MaxLatitude);
+            result.Lng = PureProjection.Clip(xy[0], this.MinLongitude, this.MaxLongitude);
             return result;
         }
 
@@ -599,14 +589,12 @@ namespace GMap.Net.GMap.NET.Projections
 
         private double rez(int zoom)
         {
-            double num = ScaleDenominator[zoom] * 2.54;
-            return num /= 9071.42857142857;
+            return ScaleDenominator[zoom] * 2.54 / 9071.42857142857;
         }
 
         public override GSize GetTileMatrixMinXY(int zoom)
         {
-            GSize result = new GSize(0L, 0L);
-            return result;
+            return new GSize(0L, 0L);
         }
 
         public override GSize GetTileMatrixMaxXY(int zoom)
@@ -748,13 +736,13 @@ namespace GMap.Net.GMap.NET.Projections
                 GPoint point = GPoint.Empty;
                 lat = PureProjection.Clip(lat, this.MinLatitude, this.MaxLatitude);
                 lng = PureProjection.Clip(lng, this.MinLongitude, this.MaxLongitude);
-                double[] array = new double[] { lng, lat };
-                double[] array2 = new double[] { 1.0 };
-                Reproject.ReprojectPoints(array, array2, pStart, pEnd, 0, 1);
-                double num = this.rez(zoom);
+                double[] xy = new double[] { lng, lat };
+                double[] z = new double[] { 1.0 };
+                Reproject.ReprojectPoints(xy, z, pStart, pEnd, 0, 1);
+                double rez = this.rez(zoom);
                 GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
-                point.X = checked((long)Math.Floor((array[0] - OriginX) / num));
-                point.Y = checked((long)Math.Floor((OriginY - array[1]) / num));
+                point.X = checked((long)Math.Floor((xy[0] - OriginX) / rez));
+                point.Y = checked((long)Math.Floor((OriginY - xy[1]) / rez));
                 result = point;
             }
             return result;
@@ -766,13 +754,13 @@ namespace GMap.Net.GMap.NET.Projections
         public override PointLatLng FromPixelToLatLng(long x, long y, int zoom)
         {
             PointLatLng result = PointLatLng.Empty;
-            double num = this.rez(zoom);
+            double rez = this.rez(zoom);
             GSize tileMatrixSizePixel = this.GetTileMatrixSizePixel(zoom);
-            double[] array = new double[] { (double)x * num + OriginX, OriginY - (double)y * num };
-            double[] array2 = new double[] { 1.0 };
-            Reproject.ReprojectPoints(array, array2, pEnd, pStart, 0, 1);
-            result.Lat = PureProjection.Clip(array[1], this.MinLatitude, this.MaxLatitude);
-            result.Lng = PureProjection.Clip(array[0], this.MinLongitude, this.MaxLongitude);
+            double[] xy = new double[] { x * rez + OriginX, OriginY - y * rez };
+            double[] z = new double[] { 1.0 };
+            Reproject.ReprojectPoints(xy, z, pEnd, pStart, 0, 1);
+            result.Lat = PureProjection.Clip(xy[1], this.MinLatitude, this.MaxLatitude);
+            result.Lng = PureProjection.Clip(xy[0], this.MinLongitude, this.MaxLongitude);
             return result;
         }
 
@@ -787,14 +775,12 @@ namespace GMap.Net.GMap.NET.Projections
         /// </summary>
         private double rez(int zoom)
         {
-            double num = ScaleDenominator[zoom] * 2.54;
-            return num /= 9071.42857142857;
+            return ScaleDenominator[zoom] * 2.54 / 9071.42857142857;
         }
 
         public override GSize GetTileMatrixMinXY(int zoom)
         {
-            GSize result = new GSize(0, 0);
-            return result;
+            return new GSize(0, 0);
         }
 
         /// <summary>

@@ -288,7 +288,7 @@ namespace GMap.Net.GMap.NET.Projections
 				}
 				else
 				{
-					GPoint result2 = GPoint.Empty;
+					GPoint point = GPoint.Empty;
 					lat = PureProjection.Clip(lat, MinLatitude, MaxLatitude);
 					lng = PureProjection.Clip(lng, MinLongitude, MaxLongitude);
 					double[] xy = new double[2]
@@ -305,13 +305,11 @@ namespace GMap.Net.GMap.NET.Projections
 					// point.
 					Reproject.ReprojectPoints(xy, z, _Projection_WGS84, _Projection, 0, 1);
 					double res = rez(zoom);
-					GSize tileMatrixSizePixel = GetTileMatrixSizePixel(zoom);
-					double num = Math.Floor(xy[0]);
 					// The pixel X grows eastward from OriginX. The pixel Y grows southward from
 					// OriginY, so the origin is the top-left corner of the matrix.
-					result2.X = (long)Math.Floor((xy[0] - OriginX) / res);
-					result2.Y = (long)Math.Floor((OriginY - xy[1]) / res);
-					result = result2;
+					point.X = (long)Math.Floor((xy[0] - OriginX) / res);
+					point.Y = (long)Math.Floor((OriginY - xy[1]) / res);
+					result = point;
 				}
 				return result;
 			}
@@ -327,13 +325,12 @@ namespace GMap.Net.GMap.NET.Projections
 			{
 				PointLatLng result = PointLatLng.Empty;
 				double res = rez(zoom);
-				GSize tileMatrixSizePixel = GetTileMatrixSizePixel(zoom);
 				// This is the inverse of FromLatLngToPixel. Pixel (0, 0) is (OriginX, OriginY),
 				// and Y is subtracted because pixel rows run downward.
 				double[] xy = new double[2]
 				{
-					(double)x * res + OriginX,
-					OriginY - (double)y * res
+					x * res + OriginX,
+					OriginY - y * res
 				};
 				double[] z = new double[1]
 				{
@@ -368,15 +365,10 @@ namespace GMap.Net.GMap.NET.Projections
 			{
 				zoom = ScaleDenominator.Length - 1;
 			}
-			checked
-			{
-				// Multiplying by 2.54 and dividing by 9071.428571428571 is the same as multiplying
-				// by 0.00028, the metres per pixel used for WMTS scale denominators. For example,
-				// 559082264.028717 × 0.00028 ≈ 156543.03 map units per pixel at zoom 0.
-				double num = ScaleDenominator[zoom] * 2.54;
-				num /= 9071.428571428571;
-				return num;
-			}
+			// Multiplying by 2.54 and dividing by 9071.428571428571 is the same as multiplying
+			// by 0.00028, the metres per pixel used for WMTS scale denominators. For example,
+			// 559082264.028717 × 0.00028 ≈ 156543.03 map units per pixel at zoom 0.
+			return ScaleDenominator[zoom] * 2.54 / 9071.428571428571;
 		}
 
 		public override GSize GetTileMatrixMinXY(int zoom)
