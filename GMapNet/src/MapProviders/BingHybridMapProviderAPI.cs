@@ -5,7 +5,6 @@ using System.Xml;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -116,8 +115,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("94E2FCB4-CAAC-45EA-A1F9-8147C4B14970");
-                return tempGuid;
+                return new Guid("94E2FCB4-CAAC-45EA-A1F9-8147C4B14970");
             }
         }
 
@@ -133,7 +131,7 @@ namespace GMap.Net.MapProviders
         {
             string url = MakeTileImageUrl(pos, zoom, LanguageStr);
             // A blank URL means no request is made and the tile comes back null.
-            if (Operators.CompareString(url.Trim(), "", false) == 0)
+            if (url.Trim() == "")
                 return null;
             return GetTileImageUsingHttp(url);
         }
@@ -147,7 +145,7 @@ namespace GMap.Net.MapProviders
             try
             {
                 // This return sits inside the try, so a missing key gives no URL at all.
-                if (Operators.CompareString(BingAPIKey.Trim(), "", false) == 0)
+                if (BingAPIKey.Trim() == "")
                 {
                     return "";
                 }
@@ -181,7 +179,7 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
+                if (_URLFormat.Trim() != "")
                 {
                     url = _URLFormat.Trim();
                     // The index runs from 0 to Count - 1; e.g. 4 subdomains and 0.2 give 0.6,

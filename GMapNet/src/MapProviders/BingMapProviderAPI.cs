@@ -5,7 +5,6 @@ using System.Xml;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -116,8 +115,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("D0CEB371-F10A-4E12-A2C1-DF617D6674A8");
-                return tempGuid;
+                return new Guid("D0CEB371-F10A-4E12-A2C1-DF617D6674A8");
             }
         }
 
@@ -133,7 +131,7 @@ namespace GMap.Net.MapProviders
         {
             string url = MakeTileImageUrl(pos, zoom, LanguageStr);
             // A blank URL means no request is made and the tile comes back null.
-            if (Operators.CompareString(url.Trim(), "", false) == 0)
+            if (url.Trim() == "")
                 return null;
             return GetTileImageUsingHttp(url);
         }
@@ -148,7 +146,7 @@ namespace GMap.Net.MapProviders
             {
                 // This return sits inside the try, so without a key not even the static template
                 // is used.
-                if (Operators.CompareString(BingAPIKey.Trim(), "", false) == 0)
+                if (BingAPIKey.Trim() == "")
                 {
                     return "";
                 }
@@ -183,7 +181,7 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
+                if (_URLFormat.Trim() != "")
                 {
                     url = _URLFormat.Trim();
                     // The index is Rnd * (Count - 1) rounded, so 0 to Count - 1; e.g. 4 subdomains

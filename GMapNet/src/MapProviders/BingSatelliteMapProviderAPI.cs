@@ -5,7 +5,6 @@ using System.Xml;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -116,8 +115,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("3AC742DD-966B-4CFB-B67D-33E7F82F2D37");
-                return tempGuid;
+                return new Guid("3AC742DD-966B-4CFB-B67D-33E7F82F2D37");
             }
         }
 
@@ -133,7 +131,7 @@ namespace GMap.Net.MapProviders
         {
             string url = MakeTileImageUrl(pos, zoom, LanguageStr);
             // A blank URL means no request is made and the tile comes back null.
-            if (Operators.CompareString(url.Trim(), "", false) == 0)
+            if (url.Trim() == "")
                 return null;
             return GetTileImageUsingHttp(url);
         }
@@ -148,7 +146,7 @@ namespace GMap.Net.MapProviders
             {
                 // This return sits inside the try, so without a key no static fallback is produced
                 // either.
-                if (Operators.CompareString(BingAPIKey.Trim(), "", false) == 0)
+                if (BingAPIKey.Trim() == "")
                 {
                     return "";
                 }
@@ -183,7 +181,7 @@ namespace GMap.Net.MapProviders
                     _HasQueryService = true;
 
                 }
-                if (Operators.CompareString(_URLFormat.Trim(), "", false) != 0)
+                if (_URLFormat.Trim() != "")
                 {
                     url = _URLFormat.Trim();
                     // The index runs from 0 to Count - 1; e.g. 3 subdomains and 0.8 give 1.6,

@@ -2,7 +2,6 @@ using System;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -64,8 +63,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("0C372688-79C3-4D32-B77B-24A7A31D0F96");
-                return tempGuid;
+                return new Guid("0C372688-79C3-4D32-B77B-24A7A31D0F96");
             }
         }
 
@@ -94,7 +92,7 @@ namespace GMap.Net.MapProviders
         public override PureImage GetTileImage(GPoint pos, int zoom)
         {
             string url = MakeTileImageUrl(pos, zoom, string.Empty);
-            if (Operators.CompareString(url.Trim(), "", false) == 0)
+            if (url.Trim() == "")
                 return null;
             return GetTileImageUsingHttp(url);
         }
@@ -109,12 +107,12 @@ namespace GMap.Net.MapProviders
             {
                 // Both credentials must be non-blank after trimming. If either is missing, no URL
                 // is built.
-                if (Operators.CompareString(AppID.Trim(), "", false) == 0)
+                if (AppID.Trim() == "")
                 {
                     return "";
                 }
 
-                if (Operators.CompareString(AppKey.Trim(), "", false) == 0)
+                if (AppKey.Trim() == "")
                 {
                     return "";
                 }
@@ -130,10 +128,10 @@ namespace GMap.Net.MapProviders
 
                 // Create url from format
                 tmpUrl = UrlFormat.Trim();
-                tmpUrl = tmpUrl.Replace("{serverid}", Conversions.ToString(serverNum));
-                tmpUrl = tmpUrl.Replace("{z}", Conversions.ToString(zoom));
-                tmpUrl = tmpUrl.Replace("{x}", Conversions.ToString(pos.X));
-                tmpUrl = tmpUrl.Replace("{y}", Conversions.ToString(pos.Y));
+                tmpUrl = tmpUrl.Replace("{serverid}", serverNum.ToString());
+                tmpUrl = tmpUrl.Replace("{z}", zoom.ToString());
+                tmpUrl = tmpUrl.Replace("{x}", pos.X.ToString());
+                tmpUrl = tmpUrl.Replace("{y}", pos.Y.ToString());
                 tmpUrl = tmpUrl.Replace("{app_id}", AppID.Trim());
                 tmpUrl = tmpUrl.Replace("{app_code}", AppKey.Trim());
 

@@ -34,7 +34,7 @@ namespace GMap.Net.MapProviders
             XmlNodeList xNodeList;
             SqlCeCommand cmd;
             int minZoom = -1, maxZoom = -1;
-            DirectoryInfo objFolderInfo, objZoomInfo;
+            DirectoryInfo objFolderInfo;
             string s = "";
 
             RefererUrl = "";
@@ -83,9 +83,8 @@ namespace GMap.Net.MapProviders
                     }
                     // Zoom levels come from numerically named subfolders, e.g. folders 5, 12 and 9
                     // give MinZoom 5 and MaxZoom 12; other folder names are ignored.
-                    foreach (DirectoryInfo objZoomInfo_loopVariable in objFolderInfo.GetDirectories())
+                    foreach (DirectoryInfo objZoomInfo in objFolderInfo.GetDirectories())
                     {
-                        objZoomInfo = objZoomInfo_loopVariable;
                         if (!Information.IsNumeric(objZoomInfo.Name.Trim())) continue;
 
                         if (minZoom == -1) minZoom = Conversions.ToInteger(objZoomInfo.Name.Trim());

@@ -28,8 +28,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("AEBE4271-4A79-4826-B451-ADF412834F9D");
-                return tempGuid;
+                return new Guid("AEBE4271-4A79-4826-B451-ADF412834F9D");
             }
         }
 

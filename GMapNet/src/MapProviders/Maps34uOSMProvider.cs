@@ -29,8 +29,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("3530A55D-3B96-442D-ADE5-6A569DA2C871");
-                return tempGuid;
+                return new Guid("3530A55D-3B96-442D-ADE5-6A569DA2C871");
             }
         }
 

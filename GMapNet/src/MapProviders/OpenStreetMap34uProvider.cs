@@ -26,8 +26,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("03EE49C4-C31D-4A81-A57E-1B78D7D51498");
-                return tempGuid;
+                return new Guid("03EE49C4-C31D-4A81-A57E-1B78D7D51498");
             }
         }
 

@@ -13,8 +13,6 @@ using GMap.NET.MapProviders;
 using GMap.Net;
 using GMap.Net.GMap.NET.Projections;
 using GMap.Net.MapProviders;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -322,10 +320,8 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                string s = "";
-
-                s = clsFunctions.Get34uFormSetting("WMS-Credentials", BasisURL.Trim().ToLower(), "Username", "");
-                if (Operators.CompareString(s, "", false) != 0) return s;
+                string s = clsFunctions.Get34uFormSetting("WMS-Credentials", BasisURL.Trim().ToLower(), "Username", "");
+                if (s != "") return s;
 
                 return Username;
             }
@@ -343,11 +339,11 @@ namespace GMap.Net.MapProviders
                 // cleared, so it is not decrypted again on later calls.
                 string s = clsFunctions.Get34uFormSetting("WMS-Credentials", BasisURL.Trim().ToLower(), "Password", "");
 
-                if (Operators.CompareString(s.Trim(), "", false) != 0) return clsFunctions.Decrypt(s);
-                if (Operators.CompareString(Password.Trim(), "", false) != 0)
+                if (s.Trim() != "") return clsFunctions.Decrypt(s);
+                if (Password.Trim() != "")
                 {
                     s = clsFunctions.Decrypt(Password.Trim());
-                    if (Operators.CompareString(s.Trim(), "", false) != 0) return s;
+                    if (s.Trim() != "") return s;
                     _Password = "";
                 }
 
@@ -406,18 +402,18 @@ namespace GMap.Net.MapProviders
             sbURL.Append(dMaxLongitude.ToString().Replace(",", ".") + ",");
             sbURL.Append(dMaxLatitude.ToString().Replace(",", ".") + "&");
 
-            sbURL.Append("WIDTH=" + Conversions.ToString(TileSizeWidth) + "&");
-            sbURL.Append("HEIGHT=" + Conversions.ToString(TileSizeHeight) + "&");
+            sbURL.Append("WIDTH=" + TileSizeWidth.ToString() + "&");
+            sbURL.Append("HEIGHT=" + TileSizeHeight.ToString() + "&");
             sbURL.Append("FORMAT=" + Format + "&");
             // The axis parameter name depends on the version written in BasisURL: 1.3 uses CRS and
             // 1.1 uses SRS. If neither version is present, no reference system is sent at all.
             if (BasisURL.ToLower().Contains("Version=1.3".ToLower())) sbURL.Append("CRS=" + SRS + "&");
             if (BasisURL.ToLower().Contains("Version=1.1".ToLower())) sbURL.Append("SRS=" + SRS + "&");
-            sbURL.Append("TRANSPARENT=" + Interaction.IIf(UseTransparent, (object)"True", (object)"False"));
-            if (Operators.CompareString(Styles.Trim(), "", false) != 0) sbURL.Append("&STYLES=" + Styles.Trim());
+            sbURL.Append("TRANSPARENT=" + (UseTransparent ? "True" : "False"));
+            if (Styles.Trim() != "") sbURL.Append("&STYLES=" + Styles.Trim());
             // A changing tick value makes every request URL unique, which keeps intermediate
             // caches from returning an old tile.
-            sbURL.Append("&T=" + Conversions.ToString(DateAndTime.Now.Ticks));
+            sbURL.Append("&T=" + DateTime.Now.Ticks.ToString());
             
             string sURL = sbURL.ToString();
 
@@ -442,7 +438,7 @@ namespace GMap.Net.MapProviders
             }
 
             // ggf. Mergelayer holen
-            if (Operators.CompareString(MergeLayers.Trim(), "", false) != 0)
+            if (MergeLayers.Trim() != "")
             {
                 // A palette image gives no Graphics, so the layers are drawn onto a copy of the
                 // same size, which new Bitmap(Image) makes as 32-bit ARGB.

@@ -2,7 +2,6 @@ using System;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using GMap.Net;
-using Microsoft.VisualBasic.CompilerServices;
 namespace GMap.Net.MapProviders
 {
     /// <summary>
@@ -19,8 +18,8 @@ namespace GMap.Net.MapProviders
         WMTSBKG()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(5.42587260523, 55.1764096793, 15.7908768234, 46.9672880527));
-            this.MaxZoom = new int?(15);
+            this.Area = RectLatLng.FromLTRB(5.42587260523, 55.1764096793, 15.7908768234, 46.9672880527);
+            this.MaxZoom = 15;
             this.MinZoom = 0;
         }
         static WMTSBKG()
@@ -36,8 +35,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("01384293-60A9-4E6B-8C14-BC9CB8601EC1");
-                return id;
+                return new Guid("01384293-60A9-4E6B-8C14-BC9CB8601EC1");
             }
         }
         public override string Name

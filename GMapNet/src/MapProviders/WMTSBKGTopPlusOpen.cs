@@ -2,7 +2,6 @@ using System;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using GMap.Net;
-using Microsoft.VisualBasic.CompilerServices;
 namespace GMap.Net.MapProviders
 {
     /// <summary>
@@ -35,8 +34,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("B46E07D5-F400-4C24-A303-2CF8E2EE573D");
-                return id;
+                return new Guid("B46E07D5-F400-4C24-A303-2CF8E2EE573D");
             }
         }
         public override string Name
@@ -78,7 +76,7 @@ namespace GMap.Net.MapProviders
         /// </summary>
         string MakeTileImageUrl(GPoint pos, int zoom, string language)
         {
-            return "https://sgx.geodatenzentrum.de/wmts_topplus_web_open/tile/1.0.0/web/default/WEBMERCATOR/" + Conversions.ToString(zoom) + "/" + Conversions.ToString(pos.Y) + "/" + Conversions.ToString(pos.X) + ".png";
+            return "https://sgx.geodatenzentrum.de/wmts_topplus_web_open/tile/1.0.0/web/default/WEBMERCATOR/" + zoom.ToString() + "/" + pos.Y.ToString() + "/" + pos.X.ToString() + ".png";
         }
     }
 }

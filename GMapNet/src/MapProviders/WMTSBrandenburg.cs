@@ -19,8 +19,8 @@ namespace GMap.Net.MapProviders
         WMTSBrandenburg()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(11.1527687958, 53.6094043366, 15.3929779593, 51.2635170114));
-            this.MaxZoom = new int?(20);
+            this.Area = RectLatLng.FromLTRB(11.1527687958, 53.6094043366, 15.3929779593, 51.2635170114);
+            this.MaxZoom = 20;
             this.MinZoom = 0;
         }
         static WMTSBrandenburg()
@@ -39,8 +39,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("62100076-0525-4881-A137-1A72DF733084");
-                return id;
+                return new Guid("62100076-0525-4881-A137-1A72DF733084");
             }
         }
         public override string Name

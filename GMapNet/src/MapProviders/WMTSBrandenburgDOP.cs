@@ -18,8 +18,8 @@ namespace GMap.Net.MapProviders
         WMTSBrandenburgDOP()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(11.1527687958, 53.6099294393, 14.8390475065, 51.2635170114));
-            this.MaxZoom = new int?(20);
+            this.Area = RectLatLng.FromLTRB(11.1527687958, 53.6099294393, 14.8390475065, 51.2635170114);
+            this.MaxZoom = 20;
             this.MinZoom = 0;
         }
         static WMTSBrandenburgDOP()
@@ -37,8 +37,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("B55F9B1D-5431-434E-9534-6FC26B81E54C");
-                return id;
+                return new Guid("B55F9B1D-5431-434E-9534-6FC26B81E54C");
             }
         }
         public override string Name

@@ -18,8 +18,8 @@ namespace GMap.Net.MapProviders
         WMTSMV()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(10.65, 54.7, 14.5, 53));
-            this.MaxZoom = new int?(15);
+            this.Area = RectLatLng.FromLTRB(10.65, 54.7, 14.5, 53);
+            this.MaxZoom = 15;
             this.MinZoom = 0;
         }
         static WMTSMV()
@@ -37,8 +37,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("3B893DBE-39E2-44B0-B6D4-2852D9D45221");
-                return id;
+                return new Guid("3B893DBE-39E2-44B0-B6D4-2852D9D45221");
             }
         }
         public override string Name

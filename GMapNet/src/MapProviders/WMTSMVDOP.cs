@@ -18,8 +18,8 @@ namespace GMap.Net.MapProviders
         WMTSMVDOP()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(10.34, 54.82, 14.7, 53));
-            this.MaxZoom = new int?(14);
+            this.Area = RectLatLng.FromLTRB(10.34, 54.82, 14.7, 53);
+            this.MaxZoom = 14;
             this.MinZoom = 0;
         }
         static WMTSMVDOP()
@@ -37,8 +37,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("1EE31E50-E725-45FC-8772-475FF5213CBB");
-                return id;
+                return new Guid("1EE31E50-E725-45FC-8772-475FF5213CBB");
             }
         }
         public override string Name

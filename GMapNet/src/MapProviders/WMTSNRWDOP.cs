@@ -21,8 +21,8 @@ namespace GMap.Net.MapProviders
         WMTSNRWDOP()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(5.532200974503678, 52.57192795134163, 9.683550865862706, 50.265130303028236));
-            this.MaxZoom = new int?(16);
+            this.Area = RectLatLng.FromLTRB(5.532200974503678, 52.57192795134163, 9.683550865862706, 50.265130303028236);
+            this.MaxZoom = 16;
             this.MinZoom = 0;           
         }
         static WMTSNRWDOP()
@@ -41,8 +41,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("95ADE883-F043-43AD-9B93-0C4DDF511565");
-                return id;
+                return new Guid("95ADE883-F043-43AD-9B93-0C4DDF511565");
             }
         }
         public override string Name

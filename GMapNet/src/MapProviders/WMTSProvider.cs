@@ -10,8 +10,6 @@ using GMap.NET.MapProviders;
 using GMap.Net;
 using GMap.Net.GMap.NET.Projections;
 using GMap.Net.MapProviders;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace GMap.Net.MapProviders
 {
@@ -256,10 +254,8 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                string s = "";
-
-                s = clsFunctions.Get34uFormSetting("WMTS-Credentials", UrlFormat.Trim().ToLower(), "Username", "");
-                if (Operators.CompareString(s, "", false) != 0) return s;
+                string s = clsFunctions.Get34uFormSetting("WMTS-Credentials", UrlFormat.Trim().ToLower(), "Username", "");
+                if (s != "") return s;
 
                 return Username;
             }
@@ -276,11 +272,11 @@ namespace GMap.Net.MapProviders
                 // decrypted, and if that result is blank the field is cleared.
                 string s = clsFunctions.Get34uFormSetting("WMTS-Credentials", UrlFormat.Trim().ToLower(), "Password", "");
 
-                if (Operators.CompareString(s.Trim(), "", false) != 0) return clsFunctions.Decrypt(s);
-                if (Operators.CompareString(Password.Trim(), "", false) != 0)
+                if (s.Trim() != "") return clsFunctions.Decrypt(s);
+                if (Password.Trim() != "")
                 {
                     s = clsFunctions.Decrypt(Password.Trim());
-                    if (Operators.CompareString(s.Trim(), "", false) != 0) return s;
+                    if (s.Trim() != "") return s;
                     _Password = "";
                 }
 
@@ -318,7 +314,7 @@ namespace GMap.Net.MapProviders
         {
             // A blank overlay template yields an empty URL, which is passed on to the shared fetch
             // in place of an overlay address.
-            if (Operators.CompareString(UrlFormatOverlay.Trim(), "", false) == 0) return "";
+            if (UrlFormatOverlay.Trim() == "") return "";
 
             if (zoom >= MatrixSize.Length) zoom = (MatrixSize.Length - 1);
             

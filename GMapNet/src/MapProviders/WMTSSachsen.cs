@@ -36,8 +36,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                Guid tempGuid = new Guid("D4E3D29C-E3CB-4DEF-8E58-95E2EE47B326");
-                return tempGuid;
+                return new Guid("D4E3D29C-E3CB-4DEF-8E58-95E2EE47B326");
             }
         }
 

@@ -19,8 +19,8 @@ namespace GMap.Net.MapProviders
         WMTSSachsenDOP()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(11.5850423231, 51.7463136439, 15.1035927913, 50.0532061387));
-            this.MaxZoom = new int?(15);
+            this.Area = RectLatLng.FromLTRB(11.5850423231, 51.7463136439, 15.1035927913, 50.0532061387);
+            this.MaxZoom = 15;
             this.MinZoom = 0;
         }
         static WMTSSachsenDOP()
@@ -40,8 +40,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("91298838-4CD1-4EE7-9423-4E4B480B6127");
-                return id;
+                return new Guid("91298838-4CD1-4EE7-9423-4E4B480B6127");
             }
         }
         public override string Name

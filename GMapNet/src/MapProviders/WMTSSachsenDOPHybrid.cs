@@ -18,8 +18,8 @@ namespace GMap.Net.MapProviders
         WMTSSachsenDOPHybrid()
         {
             this.InvertedAxisY = false;
-            this.Area = new RectLatLng?(RectLatLng.FromLTRB(11.5850423231, 51.7463136439, 15.1035927913, 50.0532061387));
-            this.MaxZoom = new int?(15);
+            this.Area = RectLatLng.FromLTRB(11.5850423231, 51.7463136439, 15.1035927913, 50.0532061387);
+            this.MaxZoom = 15;
             this.MinZoom = 0;
         }
         static WMTSSachsenDOPHybrid()
@@ -39,8 +39,7 @@ namespace GMap.Net.MapProviders
         {
             get
             {
-                var id = new Guid("014F1798-F61B-429F-BAFE-886806F95CE8");
-                return id;
+                return new Guid("014F1798-F61B-429F-BAFE-886806F95CE8");
             }
         }
         public override string Name
